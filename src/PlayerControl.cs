@@ -473,7 +473,7 @@ public class PlayerControl : MonoBehaviour {
 
     /// <summary>
     /// Builds the label from the three digit strings with units 块, 毛 and 分, leaving out parts that
-    /// are zero, except for 毛 when 块 and 分 are both nonzero. float.Parse throws if a string is not
+    /// are zero, except for 毛 when 块 is zero. float.Parse throws if a string is not
     /// numeric.
     /// </summary>
     void MoneyStyle()
