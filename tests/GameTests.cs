@@ -49,9 +49,10 @@ public abstract class Play {
 		Run("click Begin", "wait 1.6");
 	}
 
-	/// <summary>Taps once Red's centre is within 6 of the target, closer than one frame's step.</summary>
+	/// <summary>Taps once Red's centre is within 6 of the target, closer than one frame's step, or
+	/// after 10 s.</summary>
 	protected static void TapAt (Func<float> target) {
-		while (Math.Abs(Y("Red") - target()) > 6) {
+		for (int i = 0; i < 600 && Math.Abs(Y("Red") - target()) > 6; i++) {
 			Engine.Frame();
 		}
 		Run("tap");
