@@ -143,8 +143,9 @@ public class MoneyControl : MonoBehaviour {
 	}
 
 	IEnumerator FillMoney() {
-		// Counts up 0.17 each frame. It stops once the counter passes RealMoney, so the last shown
-		// value can be up to 0.17 over.
+		// Counts up 10.2 a second (0.17 a frame at 60 fps), a little faster than the drain's 10 at
+		// most, so the count ends first at any frame rate. It stops once the counter passes
+		// RealMoney, so the last shown value can be up to one step over.
 		for (float i = 0f; i<=RealMoney; ) {
 			string Tmp = Compare.ToString ("00.00");
 			float dot0 = float.Parse(Tmp.Substring (0, 2));
@@ -153,8 +154,8 @@ public class MoneyControl : MonoBehaviour {
 			MoneyStyle (dot0, dot1, dot2);
 			Gain.text = Show;
 			yield return new WaitForEndOfFrame();
-			Compare = Compare + 0.17f;
-			i = i + 0.17f;
+			Compare = Compare + 10.2f * Time.deltaTime;
+			i = i + 10.2f * Time.deltaTime;
 		}
 		// Replaces any overshoot with the exact total. For 1.00 the loop ends at about 1.02, which
 		// is then shown as 1块.
@@ -170,12 +171,16 @@ public class MoneyControl : MonoBehaviour {
 	}
 	 
 	/// <summary>
-	/// Leaves out zero units. (0,5,0) gives 5毛, (3,0,2) gives 3块2分, and (12,5,3) gives 12块5毛3分.
+	/// Leaves out zero units. (0,5,0) gives 5毛, (3,0,2) gives 3块2分, and (12,5,3) gives 12块5毛3分;
+	/// a zero total shows as 0毛.
 	/// </summary>
 	void MoneyStyle(float dot0, float dot1, float dot2) {
 		if(dot0==0) {
 			if(dot2==0) {
 				Show = dot1 + "毛";
+			}
+			else if(dot1==0) {
+				Show = dot2 + "分";
 			}
 			else {
 				Show = dot1 + "毛" + dot2 + "分";

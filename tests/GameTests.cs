@@ -17,6 +17,7 @@ public abstract class Play {
 	protected Play () {
 		Console.SetOut(output);
 		Engine.quit = false;
+		Time.deltaTime = 1f / 60;
 		// Flags a strike leaves for the next frame, which an earlier test may have cut off.
 		MoveControl.IsBeated = PlayerControl.IsUp = PlayerControl.IsDown = PlayerControl.IsWin = PlayerControl.IsMiddle = false;
 		GameManager.IsShake1 = GameManager.IsShake2 = ButtonManager.IsReTry = PlayerControl.Next = false;
@@ -372,8 +373,10 @@ public class Rules : Play {
 	[InlineData(12.05f, 12.05f, "12块5分", "能和二娃一起吃碗热腾腾的阳春面了！")]
 	[InlineData(20.34f, 20.34f, "20块3毛4分", "用不了多久，我就会升职加薪，当上总经理， 出任CEO，迎娶白富美，走上人生巅峰。 想想还有点小激动呢，嘿嘿~~")]
 	[InlineData(40f, 59.5f, "59块5毛", "人如果没有梦想,那跟咸鱼有什么区别! 骚年,加入我们吧！")]
-	public void TallyAndShareSpellTheTotalAndPickTheRemark (float money, float realMoney, string total, string remark) {
+	[InlineData(20.34f, 20.34f, "20块3毛4分", "用不了多久，我就会升职加薪，当上总经理， 出任CEO，迎娶白富美，走上人生巅峰。 想想还有点小激动呢，嘿嘿~~", 30)]
+	public void TallyAndShareSpellTheTotalAndPickTheRemark (float money, float realMoney, string total, string remark, int framesASecond = 60) {
 		Begin();
+		Time.deltaTime = 1f / framesASecond;
 		PlayerControl.Money = money;
 		MoneyControl.RealMoney = realMoney;
 		GameEventManager.TriggerGameOver();
