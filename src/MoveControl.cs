@@ -39,10 +39,10 @@ public class MoveControl : MonoBehaviour {
 	void Update () {
 		// Heights are read again every frame because BarChange changes the sprite scales between
 		// rounds.
-		WhiteHeight = White.GetComponent<tk2dSprite> ().renderer.bounds.size.y;
-		GrayHeight = Gray.GetComponent<tk2dSprite> ().renderer.bounds.size.y;
-		BlackHeight = Black.GetComponent<tk2dSprite> ().renderer.bounds.size.y;
-		RedHeight = Red.GetComponent<tk2dSprite> ().renderer.bounds.size.y;
+		WhiteHeight = White.renderer.bounds.size.y;
+		GrayHeight = Gray.renderer.bounds.size.y;
+		BlackHeight = Black.renderer.bounds.size.y;
+		RedHeight = Red.renderer.bounds.size.y;
 
 		ChangeDirection ();
 
@@ -170,8 +170,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 400;
 			Speed2 = 0;
 			Speed3 = 0;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 130, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 90, 1);
+			Black.scale = new Vector3(100, 130, 1);
+			Gray.scale = new Vector3(100, 90, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -120, -0.2f);
 			// Red restarts at y = −272 every round.
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
@@ -180,8 +180,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 425;
 			Speed2 = 0;
 			Speed3 = 0;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 115, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 85, 1);
+			Black.scale = new Vector3(100, 115, 1);
+			Gray.scale = new Vector3(100, 85, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, 30, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -189,8 +189,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 425;
 			Speed2 = 0;
 			Speed3 = 0;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 105, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 80, 1);
+			Black.scale = new Vector3(100, 105, 1);
+			Gray.scale = new Vector3(100, 80, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -200, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -198,8 +198,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 450;
 			Speed2 = 70;
 			Speed3 = 0;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 92, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 72, 1);
+			Black.scale = new Vector3(100, 92, 1);
+			Gray.scale = new Vector3(100, 72, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -207,8 +207,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 475;
 			Speed2 = 75;
 			Speed3 = 0;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 90, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 70, 1);
+			Black.scale = new Vector3(100, 90, 1);
+			Gray.scale = new Vector3(100, 70, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, 50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -216,8 +216,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 475;
 			Speed2 = 90;
 			Speed3 = 12;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 85, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 65, 1);
+			Black.scale = new Vector3(100, 85, 1);
+			Gray.scale = new Vector3(100, 65, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -225,8 +225,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 525;
 			Speed2 = 110;
 			Speed3 = 12;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 68, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 52, 1);
+			Black.scale = new Vector3(100, 68, 1);
+			Gray.scale = new Vector3(100, 52, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -234,8 +234,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 550;
 			Speed2 = 125;
 			Speed3 = 15;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 55, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 45, 1);
+			Black.scale = new Vector3(100, 55, 1);
+			Gray.scale = new Vector3(100, 45, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
@@ -243,8 +243,8 @@ public class MoveControl : MonoBehaviour {
 			Speed1 = 600;
 			Speed2 = 130;
 			Speed3 = 20;
-			Black.GetComponent<tk2dSprite>().scale = new Vector3(100, 50, 1);
-			Gray.GetComponent<tk2dSprite>().scale = new Vector3(100, 40, 1);
+			Black.scale = new Vector3(100, 50, 1);
+			Gray.scale = new Vector3(100, 40, 1);
 			Gray.transform.position = new Vector3(Gray.transform.position.x, -50, -0.2f);
 			Red.transform.position = new Vector3(Red.transform.position.x, -272, -0.4f);
 		}
