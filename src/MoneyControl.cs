@@ -20,7 +20,7 @@ public class MoneyControl : MonoBehaviour {
 	public static string Dot0;
 	public static float RealMoney;
 
-	float Compare;
+	float CountedMoney;
 
 	public static string Show;
 
@@ -40,7 +40,7 @@ public class MoneyControl : MonoBehaviour {
 	void Start () {
 		PlayerControl.Money = 0;
 		PlayerControl.Count = 0;
-		Compare = 0;
+		CountedMoney = 0;
 		RealMoney = 0;
 	}
 	
@@ -56,10 +56,10 @@ public class MoneyControl : MonoBehaviour {
 		// "00.00" gives a fixed two-digit whole part, so 3.5 becomes "03.50" with Dot0 "03", Dot1
 		// "5", Dot2 "0". An amount of 100 or more makes the string longer and shifts these
 		// indices.
-		string Tmp = PlayerControl.AddMoney.ToString ("00.00");
-		Dot0 = Tmp.Substring (0, 2);
-		Dot1 = Tmp.Substring (3, 1);
-		Dot2 = Tmp.Substring (4, 1);
+		string digits = PlayerControl.AddMoney.ToString ("00.00");
+		Dot0 = digits.Substring (0, 2);
+		Dot1 = digits.Substring (3, 1);
+		Dot2 = digits.Substring (4, 1);
 		yield return new WaitForSeconds (1f);
 		// A full bar is 40 money. 20 money gives scale 0.5 and moves the coin 0.5 × 478 = 239
 		// units right of the bar origin.
@@ -69,21 +69,21 @@ public class MoneyControl : MonoBehaviour {
 	}
 
 	IEnumerator Fade() {
-		float tmp;
+		float drainTime;
 		// The drain takes a tenth of a second per unit of money, at least 2 s. 35 money takes 3.5
 		// s, and 8 money takes 2 s.
 		if(RealMoney/10f<2f) {
-			tmp = 2f;
+			drainTime = 2f;
 		}
 		else {
-			tmp = RealMoney/10f;
+			drainTime = RealMoney/10f;
 		}
 		yield return new WaitForSeconds (1f);
 		Gain.gameObject.SetActive (true);
 		StartCoroutine ("FillMoney");
-		iTween.ScaleTo (Gold.gameObject, iTween.Hash ("scale", new Vector3 (0, 1, 1), "time", tmp, "easetype", iTween.EaseType.linear));
-		iTween.MoveTo (Coin.gameObject, iTween.Hash ("time", tmp, "easetype", iTween.EaseType.linear, "position", new Vector3 (Coin.transform.parent.position.x, Coin.transform.position.y, -0.1f)));
-		yield return new WaitForSeconds (tmp);
+		iTween.ScaleTo (Gold.gameObject, iTween.Hash ("scale", new Vector3 (0, 1, 1), "time", drainTime, "easetype", iTween.EaseType.linear));
+		iTween.MoveTo (Coin.gameObject, iTween.Hash ("time", drainTime, "easetype", iTween.EaseType.linear, "position", new Vector3 (Coin.transform.parent.position.x, Coin.transform.position.y, -0.1f)));
+		yield return new WaitForSeconds (drainTime);
 		// Starts only after the drain wait, so the frame and text slide up after the count has
 		// finished.
 		iTween.MoveBy (Frame.gameObject, iTween.Hash ("amount", new Vector3 (0, 40, 1000), "easetype", iTween.EaseType.linear, "time", 0.75f));
@@ -147,24 +147,24 @@ public class MoneyControl : MonoBehaviour {
 		// most, so the count ends first at any frame rate. It stops once the counter passes
 		// RealMoney, so the last shown value can be up to one step over.
 		for (float i = 0f; i<=RealMoney; ) {
-			string Tmp = Compare.ToString ("00.00");
-			float dot0 = float.Parse(Tmp.Substring (0, 2));
-			float dot1 = float.Parse(Tmp.Substring (3, 1));
-			float dot2 = float.Parse(Tmp.Substring (4, 1));
+			string digits = CountedMoney.ToString ("00.00");
+			float dot0 = float.Parse(digits.Substring (0, 2));
+			float dot1 = float.Parse(digits.Substring (3, 1));
+			float dot2 = float.Parse(digits.Substring (4, 1));
 			MoneyStyle (dot0, dot1, dot2);
 			Gain.text = Show;
 			yield return new WaitForEndOfFrame();
-			Compare = Compare + 10.2f * Time.deltaTime;
+			CountedMoney = CountedMoney + 10.2f * Time.deltaTime;
 			i = i + 10.2f * Time.deltaTime;
 		}
 		// Replaces any overshoot with the exact total. For 1.00 the loop ends at about 1.02, which
 		// is then shown as 1块.
-		if(Compare>RealMoney) {
-			Compare = RealMoney;
-			string Tmp = Compare.ToString ("00.00");
-			float dot0 = float.Parse(Tmp.Substring (0, 2));
-			float dot1 = float.Parse(Tmp.Substring (3, 1));
-			float dot2 = float.Parse(Tmp.Substring (4, 1));
+		if(CountedMoney>RealMoney) {
+			CountedMoney = RealMoney;
+			string digits = CountedMoney.ToString ("00.00");
+			float dot0 = float.Parse(digits.Substring (0, 2));
+			float dot1 = float.Parse(digits.Substring (3, 1));
+			float dot2 = float.Parse(digits.Substring (4, 1));
 			MoneyStyle (dot0, dot1, dot2);
 			Gain.text = Show;
 		}
