@@ -478,40 +478,40 @@ public class PlayerControl : MonoBehaviour {
     /// </summary>
     void MoneyStyle()
     {
-        float temp0 = float.Parse(MoneyControl.Dot0);
-        float temp1 = float.Parse(MoneyControl.Dot1);
-        float temp2 = float.Parse(MoneyControl.Dot2);
+        float dot0 = float.Parse(MoneyControl.Dot0);
+        float dot1 = float.Parse(MoneyControl.Dot1);
+        float dot2 = float.Parse(MoneyControl.Dot2);
         // When the first digit is zero the 块 part is left out, even if 毛 is also zero.
-        if (temp0 == 0)
+        if (dot0 == 0)
         {
-            if (temp2 == 0)
+            if (dot2 == 0)
             {
-                MoneyPlus.text = "+" + temp1 + "毛";
+                MoneyPlus.text = "+" + dot1 + "毛";
             }
             else
             {
-                MoneyPlus.text = "+"  + temp1 + "毛" + temp2 + "分";
+                MoneyPlus.text = "+"  + dot1 + "毛" + dot2 + "分";
             }
 
         }
-        else if (temp1 == 0)
+        else if (dot1 == 0)
         {
-            if (temp2 == 0)
+            if (dot2 == 0)
             {
-                MoneyPlus.text = "+" + temp0 + "块";
+                MoneyPlus.text = "+" + dot0 + "块";
             }
             else
             {
-                MoneyPlus.text = "+" + temp0 + "块" + temp2 + "分";
+                MoneyPlus.text = "+" + dot0 + "块" + dot2 + "分";
             }
         }
-        else if(temp2 == 0)
+        else if(dot2 == 0)
         {
-            MoneyPlus.text = "+" + temp0 + "块" + temp1 + "毛";
+            MoneyPlus.text = "+" + dot0 + "块" + dot1 + "毛";
         }
         else
         {
-            MoneyPlus.text = "+" + temp0 + "块" + temp1 + "毛" + temp2 + "分";
+            MoneyPlus.text = "+" + dot0 + "块" + dot1 + "毛" + dot2 + "分";
         }
     }
 }
