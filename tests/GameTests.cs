@@ -77,7 +77,7 @@ public abstract class Play {
 	}
 }
 
-public class Jobs : Play {
+public class Rock : Play {
 	static readonly string[] Names = { "岩石", "大石头", "砖头", "榴莲", "核桃", "杏核儿", "老板", "萝卜", "金刚石" };
 	static readonly float[] Pays = { 1, 1.3f, 1.8f, 2.5f, 3.5f, 5, 7, 10, 13, 20 };
 
